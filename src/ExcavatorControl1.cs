@@ -131,6 +131,8 @@ public class ExcavatorControl1 : MonoBehaviour
         // state and moves the part.
         StateBody = (int)ControlFreak2.CF2Input.GetAxis("StateBody");
         StateLBow = (int)ControlFreak2.CF2Input.GetAxis("StateLBow");
+        StateArm = (int)ControlFreak2.CF2Input.GetAxis("StateArm");
+        StateHand = (int)ControlFreak2.CF2Input.GetAxis("StateHand");
       
 
     }
