@@ -144,7 +144,7 @@ public class ExcavatorControl1 : MonoBehaviour
     public void ProgressBar()
     {
         currCount++;
-        // Percentage is the target value, set before the tween, so the checks in OnUpdate test the
+        // Percentage is the target value, set before the tween, so the checks in OnComplete test the
         // target and not the animated fill.
         percentage = ((float)currCount / (float)totalObjects) * 100;
         progressCount.text = percentage.ToString();
@@ -153,7 +153,8 @@ public class ExcavatorControl1 : MonoBehaviour
             // The label follows the animated fillAmount, so it counts up over the 2 second tween
             // instead of jumping.
             progressCount.text = ((int)(fillImage.fillAmount * 100)).ToString() + "%";
-
+        }).OnComplete(() =>
+        {
             if (percentage >= 100)
             {
                 //Win Level SCreen

@@ -124,7 +124,7 @@ public class Hook : MonoBehaviour
                 // least two children here.
                 placingObject = this.gameObject.transform.GetChild(1).gameObject;
                 placingObject.transform.parent = parentLoader.transform;
-                placingObject.transform.DORotate(new Vector3(level8Positions[count].transform.rotation.x, 90, level8Positions[count].transform.rotation.z), 2);
+                placingObject.transform.DORotate(new Vector3(level8Positions[count].transform.eulerAngles.x, 90, level8Positions[count].transform.eulerAngles.z), 2);
                 placingObject.transform.DOMove(level8Positions[count].transform.position, 2);
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 count++;
@@ -141,7 +141,7 @@ public class Hook : MonoBehaviour
 
 
         }
-        else if (other.name == "Position")
+        else if (other.name == "Position" && isPick == true)
         {
             placingObject = this.gameObject.transform.GetChild(1).gameObject;
             placingObject.transform.parent = null;
@@ -161,10 +161,10 @@ public class Hook : MonoBehaviour
         }
         else if(other.name=="Climber")
         {
-            other.gameObject.GetComponent<BoxCollider>().enabled = false;
             
-            if (Preferences.Instance.Level == 2 || Preferences.Instance.Level == 9 || Preferences.Instance.Level == 10 || Preferences.Instance.Level == 16 && isPick == true)
+            if ((Preferences.Instance.Level == 2 || Preferences.Instance.Level == 9 || Preferences.Instance.Level == 10 || Preferences.Instance.Level == 16) && isPick == true)
             {
+                other.gameObject.GetComponent<BoxCollider>().enabled = false;
                 for (int i = 0; i < childCount; i++)
                 {
                     rodsPositions.Add(other.gameObject.transform.GetChild(i).gameObject);
@@ -214,11 +214,14 @@ public class Hook : MonoBehaviour
             // Uses count - 1 because count has already moved past the rod that just landed.
             Destroy(rodsPositions[count - 1]);
 
-            PlacingRods();
+            if (count < childCount)
+            {
+                PlacingRods();
+            }
 
 
 
-            if (count >= (childCount - 1))
+            if (count >= childCount)
             {
                 StartCoroutine(WaitForToComplete());
 

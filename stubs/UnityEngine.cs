@@ -167,7 +167,7 @@ namespace UnityEngine
             set => localPosition = parent == null ? value : value - parent.position;
         }
 
-        Vector3 eulerAngles => parent == null ? euler : parent.eulerAngles + euler;
+        public Vector3 eulerAngles => parent == null ? euler : parent.eulerAngles + euler;
 
         public Quaternion rotation
         {

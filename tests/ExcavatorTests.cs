@@ -194,7 +194,7 @@ public class ExcavatorTests
         excavator.ProgressBar();
         Engine.Run(2);
         excavator.ProgressBar();
-        Engine.Run(3);
+        Engine.Run(4.1f);
         Assert.True(box == null);
         Assert.Same(excavator.newCamTarget.transform, Camera.Target);
         Assert.True(excavator.uperFillerParticles.activeSelf);
@@ -219,7 +219,7 @@ public class ExcavatorTests
         excavator.ProgressBar();
         Engine.Run(2);
         excavator.ProgressBar();
-        Engine.Run(0.1f);
+        Engine.Run(2);
         Assert.True(excavator.waterTank.activeSelf && excavator.arrows.activeSelf);
         Assert.Equal(new Vector3(5, 0, 5), excavator.waterTank.transform.position);
         Assert.Same(excavator.waterTank.transform, Camera.Target);
@@ -235,8 +235,11 @@ public class ExcavatorTests
         excavator.ProgressBar();
         Engine.Run(2);
         Assert.False(loader.canControl);
+        var printed = new System.IO.StringWriter();
+        System.Console.SetOut(printed);
         excavator.ProgressBar();
-        Engine.Run(0.1f);
+        Engine.Run(2);
+        Assert.Single(printed.ToString().Split('\n'), line => line.Trim() == "Switch to Loader");
         Assert.True(loader.canControl);
         Assert.False(excavator.GetComponent<RCC_CarControllerV3>().canControl);
         Assert.Same(excavator.loader.transform, Camera.Target);

@@ -93,6 +93,8 @@ public class HookTests
             load.transform.localScale = new Vector3(2, 2, 2);
             var position = Play.Thing("Position");
             position.transform.position = new Vector3(3, 0, i);
+            Play.Touch(hook, "OnTriggerEnter", position);
+            Assert.True(position != null);
             Play.Touch(hook, "OnCollisionEnter", load);
             Play.Touch(hook, "OnTriggerEnter", position);
             Engine.Run(2);
@@ -108,6 +110,9 @@ public class HookTests
     public void OnLevel2TheRodsGoOneByOneOntoTheClimberThenTheHookIsFreeAndWins()
     {
         var hook = Play.Crane(2);
+        var climber = Play.Thing("Climber", children: 3);
+        Play.Touch(hook, "OnTriggerEnter", climber);
+        Assert.True(climber.GetComponent<BoxCollider>().enabled);
         var load = PickAndClimb(hook);
         var rods = hook.placingRods.Select(r => r.transform).ToArray();
         Engine.Run(0.6f);
@@ -121,11 +126,14 @@ public class HookTests
     }
 
     [Fact]
-    public void Level10PlacesItsRodsQuicklyAndWins()
+    public void Level10PlacesItsRodsQuicklyAndWinsWithOneRodToo()
     {
-        PickAndClimb(Play.Crane(10));
-        Engine.Run(0.2f);
-        Assert.True(Play.Won);
+        foreach (var rods in new[] { 3, 1 })
+        {
+            PickAndClimb(Play.Crane(10), rods);
+            Engine.Run(0.3f);
+            Assert.True(Play.Won);
+        }
     }
 
     [Fact]
