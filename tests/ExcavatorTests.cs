@@ -235,10 +235,12 @@ public class ExcavatorTests
         excavator.ProgressBar();
         Engine.Run(2);
         Assert.False(loader.canControl);
+        var output = System.Console.Out;
         var printed = new System.IO.StringWriter();
         System.Console.SetOut(printed);
         excavator.ProgressBar();
         Engine.Run(2);
+        System.Console.SetOut(output);
         Assert.Single(printed.ToString().Split('\n'), line => line.Trim() == "Switch to Loader");
         Assert.True(loader.canControl);
         Assert.False(excavator.GetComponent<RCC_CarControllerV3>().canControl);
