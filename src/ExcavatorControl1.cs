@@ -120,7 +120,7 @@ public class ExcavatorControl1 : MonoBehaviour
         // percentages.
         percentage = (currCount / totalObjects);
 
-        progressCount.text = (percentage + "%").ToString();
+        progressCount.text = percentage + "%";
         fillImage.fillAmount = percentage / 100;
     }
 
@@ -146,7 +146,7 @@ public class ExcavatorControl1 : MonoBehaviour
         currCount++;
         // Percentage is the target value, set before the tween, so the checks in OnComplete test the
         // target and not the animated fill.
-        percentage = ((float)currCount / (float)totalObjects) * 100;
+        percentage = ((float)currCount / totalObjects) * 100;
         progressCount.text = percentage.ToString();
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
         {
