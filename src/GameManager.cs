@@ -5,8 +5,7 @@ public class GameManager : MonoBehaviour
     public GameObject winScreen;
 
     /// <summary>
-    /// Shows the win screen. ProgressBar calls it from every tween step once the bar is full, so a
-    /// repeated call changes nothing more.
+    /// Shows the win screen. A repeated call changes nothing more.
     /// </summary>
     public void LevelComplete()
     {
